@@ -1,0 +1,8 @@
+public enum TrackPieceTypeCategory
+{
+    kTrackPieceCategoryNormal,
+    kTrackPieceCategoryEnvironmentTransitionStart,
+    kTrackPieceCategoryEnvironmentTransitionEnd,
+    kTrackPieceCategoryEnvironmentSetTransitionStart,
+    kTrackPieceCategoryEnvironmentSetTransitionEnd,
+}
