@@ -8,7 +8,7 @@ using Xunit;
 // The track builder, the settings file and the managers are shared static state.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class TrackBuilderTests : IDisposable
+public partial class TrackBuilderTests : IDisposable
 {
     static readonly string settingsFile = Application.dataPath + "/Resources/settings.txt";
     readonly string shippedSettings = File.ReadAllText(settingsFile);
