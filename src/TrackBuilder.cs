@@ -240,10 +240,7 @@ public partial class TrackBuilder : MonoBehaviour
 
     void PopulateBalloonPieceTypes()
     {
-        // This first instance is replaced straight away on the next line.
         TrackPieceTypeDefinition def = new TrackPieceTypeDefinition();
-        
-        def = new TrackPieceTypeDefinition();
         def.TrackType = TrackPiece.PieceType.kTPBalloonEntrance;
         def.TrackCategory = TrackPieceTypeCategory.kTrackPieceCategoryEnvironmentTransitionStart;
         def.EnvironmentSet = CurrentEnvironmentSetId;
