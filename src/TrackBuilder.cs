@@ -168,8 +168,8 @@ public partial class TrackBuilder : MonoBehaviour
 
     public static bool LoadFile(string code)
     {
-        string simple = "OZGameData/EnvironmentTrackPieceSet/" + code;
-        TextAsset data = Resources.Load(simple) as TextAsset;
+        string resourcePath = "OZGameData/EnvironmentTrackPieceSet/" + code;
+        TextAsset data = Resources.Load(resourcePath) as TextAsset;
         if (data == null )
         {
             return false;
@@ -201,11 +201,11 @@ public partial class TrackBuilder : MonoBehaviour
         // path LoadFile reads from; this path is only meaningful in the editor.
         string path = Application.dataPath + "/Resources/OZGameData/EnvironmentTrackPieceSet/" + code + ".txt";
         var dic = new Dictionary<string,object>();
-        foreach (var key in PieceTypes)
+        foreach (var entry in PieceTypes)
         {
             // Keys are the enum names; LoadFile ignores the keys and takes the type from each
             // parsed definition instead.
-            dic.Add(key.Key.ToString(), key.Value.ToJson());
+            dic.Add(entry.Key.ToString(), entry.Value.ToJson());
         }
         string data = MiniJSON.Json.Serialize(dic);
         var saved = true;
